@@ -82,9 +82,9 @@ public class CarMechanicTests
     [Fact]
     public void CallingTheMechanicNeedsACar()
     {
-        string onFoot = Play("walk", "dial Car Mechanic", "wait 4000");
-        Assert.Contains("[    4.000 s] Subtitle for 2500 ms: No Car found to service, please remain seated in the car.", onFoot);
-        Assert.DoesNotContain("Created", onFoot);
+        string onFoot = Play("car 500", "wait 1000", "walk", "dial Car Mechanic", "wait 4000");
+        Assert.Contains("[    5.000 s] Subtitle for 2500 ms: No Car found to service, please remain seated in the car.", onFoot);
+        Assert.DoesNotContain("DOORS_LOCKED", onFoot);
 
         string inCar = Visit(500, 1000);
         Assert.Contains("[    4.000 s] Native SET_VEHICLE_DOORS_LOCKED(2, 4)", inCar);
