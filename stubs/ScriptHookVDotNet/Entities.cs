@@ -20,7 +20,7 @@ namespace GTA
         }
 
         internal int Handle { get; }
-        public Vector3 Position { get; set; }
+        public Vector3 Position { get; internal set; }
         public void MarkAsNoLongerNeeded() { }
         public void Delete() => Log.Show($"Deleted {this}");
         public override string ToString() => $"{GetType().Name.ToLowerInvariant()} {Handle} ({model})";
