@@ -322,9 +322,9 @@ namespace CarMechanic
                         int vehiclehealth = Playervehicle.Health;
                         UI.Notify("Analysis Complete", false);
 
-                        // Only health from 400 to 999 is repaired on the spot. Below 400, and also
-                        // exactly 1000 or above, the tow branch is taken.
-                        if ((vehiclehealth < 1000) && (!(vehiclehealth < 400)))
+                        // Only health from 400 to 1000 is repaired on the spot. Below 400, and also
+                        // above 1000, the tow branch is taken.
+                        if ((vehiclehealth <= 1000) && (!(vehiclehealth < 400)))
                         {
 
                             UI.ShowSubtitle("I think, I can fix that", 4000);
@@ -566,20 +566,20 @@ namespace CarMechanic
                         // ends the repeated stall at the top of onTick.
                         Invehicletime = Game.GameTime + playervehicletimetaken;
 
-                        // Only the base cost is tested, and the test is strict. A balance equal to
-                        // Servicecost counts as unable to pay. A tow bill can be up to ten times
-                        // the base cost that was tested.
-                        if (Game.Player.Money > Servicecost)
+                        // A tow's factor from 1 to 10 is drawn first, each equally likely. For
+                        // example, with the default cost of 200, a factor of 4 bills 800.
+                        List<int> multiplierplayercharges = new List<int> { 2, 3, 4, 5, 6, 7, 1, 8, 9, 10 };
+                        var randomizer2 = new Random();
+                        int multifactor = multiplierplayercharges[randomizer2.Next(0, multiplierplayercharges.Count)];
+                        int plyervechiclecharges = Servicecost * multifactor;
+
+                        // The bill is tested, the tow charge or else Servicecost, and the test is
+                        // strict. A balance equal to the bill counts as unable to pay.
+                        if (Game.Player.Money > (towtruckcharges == true ? plyervechiclecharges : Servicecost))
                         {
 
                             if (towtruckcharges == true)
                             {
-                                // Each factor from 1 to 10 is equally likely. For example, with
-                                // the default cost of 200, a factor of 4 bills 800.
-                                List<int> multiplierplayercharges = new List<int> { 2, 3, 4, 5, 6, 7, 1, 8, 9, 10 };
-                                var randomizer1 = new Random();
-                                int multifactor = multiplierplayercharges[randomizer1.Next(0, multiplierplayercharges.Count)];
-                                int plyervechiclecharges = Servicecost * multifactor;
                                 Game.Player.Money = Game.Player.Money - plyervechiclecharges;
                                 UI.Notify("--------BELMEDOR GARAGE-------- We will try to repair your towed vehicle, in our garage.", true);
                                 Script.Wait(5000);

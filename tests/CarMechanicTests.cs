@@ -94,8 +94,8 @@ public class CarMechanicTests
 
     [Theory]
     [InlineData(400)]
-    [InlineData(999)]
-    public void TheMechanicRepairsHealthFrom400To999AndBills200(int health)
+    [InlineData(1000)]
+    public void TheMechanicRepairsHealthFrom400To1000AndBills200(int health)
     {
         string output = Visit(health, 1000);
         Assert.Contains("Subtitle for 4000 ms: I think, I can fix that", output);
@@ -109,7 +109,6 @@ public class CarMechanicTests
 
     [Theory]
     [InlineData(399)]
-    [InlineData(1000)]
     public void OtherHealthIsTowedBilledUpTo10TimesAndPaidForAsScrap(int health)
     {
         string output = Visit(health, 5000);
