@@ -24,7 +24,7 @@ namespace CarMechanic
         private string ScriptAuthor = " taltalix aka BELMEDOR ";
 
         private Ped Mechanic;
-        private Ped Towtrucdriver;
+        private Ped Towtruckdriver;
         private Ped ExpertMechanic;
 
         private Vehicle vehicle;
@@ -38,10 +38,10 @@ namespace CarMechanic
         private bool Playerisonfoot = true;
         private bool callcarmechanic  = false;
         private bool callmadetomechanic = false;
-        private bool callmadetoTowtrucdriver = false;
+        private bool callmadetoTowtruckdriver = false;
 
         private bool Mechanicblipshow = false;
-        private bool Towtrucdriverblipshow = false;
+        private bool Towtruckdriverblipshow = false;
         private bool expertMechanicblipshow = false;
 
         /// <summary>
@@ -200,7 +200,7 @@ namespace CarMechanic
                     Function.Call(Hash.SET_VEHICLE_DOORS_LOCKED, Playervehicle, 4);
 
                     Vector3 Spawnpos = World.GetNextPositionOnStreet(PlayerPed.Position.Around(150f));
-                    List<string> vechicletype = new List<string>
+                    List<string> vehicletypes = new List<string>
                     {
                        "Bati",
                        "Bati2",  
@@ -215,7 +215,7 @@ namespace CarMechanic
                     // A new Random is built on each call, so the picked model comes from a
                     // time-based seed.
                     var randomizer = new Random();
-                    vehicle = World.CreateVehicle(vechicletype[randomizer.Next(0, vechicletype.Count)], Spawnpos);
+                    vehicle = World.CreateVehicle(vehicletypes[randomizer.Next(0, vehicletypes.Count)], Spawnpos);
                     Function.Call(Hash.SET_VEHICLE_ON_GROUND_PROPERLY, vehicle);
                     vehicle.PlaceOnNextStreet();
 
@@ -227,9 +227,9 @@ namespace CarMechanic
                     Mechanic.CanBeKnockedOffBike = false;
                   
                   
-                    Blip Mechancicblip = Mechanic.AddBlip();
-                    Mechancicblip.Color = BlipColor.Yellow;
-                    Mechancicblip.Name = "Mechanic";
+                    Blip Mechanicblip = Mechanic.AddBlip();
+                    Mechanicblip.Color = BlipColor.Yellow;
+                    Mechanicblip.Name = "Mechanic";
                     Mechanicblipshow = true;
 
 
@@ -366,7 +366,7 @@ namespace CarMechanic
                             UI.Notify("Please wait for few seconds and vehicle will auto-start.");
                             // Clearing both flags sends the code below down the no-tow cleanup
                             // path and the plain single-cost bill.
-                            callmadetoTowtrucdriver = false;
+                            callmadetoTowtruckdriver = false;
                             towtruckcharges = false;
 
                         }
@@ -387,40 +387,40 @@ namespace CarMechanic
                             callmadetomechanic = false;
                             // Only the too-damaged branch sets this, so the tow sequence runs only
                             // after a failed inspection.
-                            callmadetoTowtrucdriver = true;
+                            callmadetoTowtruckdriver = true;
 
                         }
 
-                        if (callmadetoTowtrucdriver == true)
+                        if (callmadetoTowtruckdriver == true)
                         {
                             // The tow truck spawns closer than the mechanic did, within about 80
                             // units of the player.
                             Vector3 Spawnpos = World.GetNextPositionOnStreet(PlayerPed.Position.Around(80f));
 
-                            List<string> towtruckvechiclets = new List<string>
+                            List<string> towtruckvehicles = new List<string>
                             {
                                         "TowTruck",
                                         "TowTruck2"
                                     };
 
                             var randomizer1 = new Random();
-                            towtruck = World.CreateVehicle(towtruckvechiclets[randomizer1.Next(0, towtruckvechiclets.Count)], Spawnpos);
+                            towtruck = World.CreateVehicle(towtruckvehicles[randomizer1.Next(0, towtruckvehicles.Count)], Spawnpos);
                             Function.Call(Hash.SET_VEHICLE_ON_GROUND_PROPERLY, towtruck);
                             towtruck.PlaceOnNextStreet();
 
-                            Towtrucdriver = World.CreateRandomPed(towtruck.Position.Around(5f));
-                            Function.Call(Hash.SET_BLOCKING_OF_NON_TEMPORARY_EVENTS, Towtrucdriver, true);
-                            Function.Call(Hash.SET_PED_CAN_BE_DRAGGED_OUT, Towtrucdriver, false);
-                            Function.Call(Hash.SET_PED_FLEE_ATTRIBUTES, Towtrucdriver, 0, false);
-                            Function.Call(Hash.SET_PED_CAN_BE_KNOCKED_OFF_VEHICLE, Towtrucdriver, 1);
-                            Towtrucdriver.CanBeKnockedOffBike = false;
+                            Towtruckdriver = World.CreateRandomPed(towtruck.Position.Around(5f));
+                            Function.Call(Hash.SET_BLOCKING_OF_NON_TEMPORARY_EVENTS, Towtruckdriver, true);
+                            Function.Call(Hash.SET_PED_CAN_BE_DRAGGED_OUT, Towtruckdriver, false);
+                            Function.Call(Hash.SET_PED_FLEE_ATTRIBUTES, Towtruckdriver, 0, false);
+                            Function.Call(Hash.SET_PED_CAN_BE_KNOCKED_OFF_VEHICLE, Towtruckdriver, 1);
+                            Towtruckdriver.CanBeKnockedOffBike = false;
                          
 
 
-                            Blip Towtruckblip = Towtrucdriver.AddBlip();
+                            Blip Towtruckblip = Towtruckdriver.AddBlip();
                             Towtruckblip.Color = BlipColor.Green;
                             Towtruckblip.Name = "TowTruck";
-                            Towtrucdriverblipshow = true;
+                            Towtruckdriverblipshow = true;
 
 
                             // The target is 4 units behind in local space plus 5 to the right, so
@@ -429,13 +429,13 @@ namespace CarMechanic
                             const int drivingstyle = 1074528293;
                             const float speed = 10.0f;
 
-                            Towtrucdriver.Task.DriveTo(towtruck, TowLocation, 2.0f, speed, drivingstyle);
+                            Towtruckdriver.Task.DriveTo(towtruck, TowLocation, 2.0f, speed, drivingstyle);
                             Script.Wait(5000);
 
-                            Vector3 pedpos = Towtrucdriver.Position;
+                            Vector3 pedpos = Towtruckdriver.Position;
                             float actualmeters = World.GetDistance(pedpos, TowLocation) / 3;
 
-                            Towtrucdriver.IsInvincible = true;
+                            Towtruckdriver.IsInvincible = true;
                             UI.Notify("TowTruck is "+ actualmeters + " meters away");
 
                             Function.Call(Hash.SET_VEHICLE_ENGINE_ON, Playervehicle, true, true, true);
@@ -468,7 +468,7 @@ namespace CarMechanic
 
                             // The flag is set just before it is tested, so the tow block below
                             // always runs once this branch is reached.
-                            callmadetoTowtrucdriver = false;
+                            callmadetoTowtruckdriver = false;
                             towtruckserviceenabled = true;
 
                             if (towtruckserviceenabled == true)
@@ -506,19 +506,19 @@ namespace CarMechanic
                                 // attached. Attaching too soon may leave the car unhooked.
                                 Function.Call(Hash.ATTACH_VEHICLE_TO_TOW_TRUCK, towtruck, Playervehicle, false, 0, 0, 0);
                                 Script.Wait(5000);
-                               Towtrucdriver.Task.CruiseWithVehicle(towtruck, 15.0f, 1074528293);
+                               Towtruckdriver.Task.CruiseWithVehicle(towtruck, 15.0f, 1074528293);
                                 // The truck drives off for 30 seconds before the car, truck and
                                 // driver are released and then deleted.
                                 Script.Wait(30000);
                                 Function.Call((Hash)0xB6997A7EB3F5C8C0);
                                 playeruservehicle.MarkAsNoLongerNeeded();
                                 towtruck.MarkAsNoLongerNeeded();
-                                Towtrucdriver.MarkAsNoLongerNeeded();
+                                Towtruckdriver.MarkAsNoLongerNeeded();
                                 Script.Wait(5000);
                                 playeruservehicle.Delete();
                                 Towtruckblip.Remove();
                                 towtruck.Delete();
-                                Towtrucdriver.Delete();
+                                Towtruckdriver.Delete();
                                 towtruckserviceenabled = false;
                                 // This marks that the next bill is for a tow, which makes the
                                 // charge multiplied and triggers the scrap payout.
@@ -571,21 +571,21 @@ namespace CarMechanic
                         List<int> multiplierplayercharges = new List<int> { 2, 3, 4, 5, 6, 7, 1, 8, 9, 10 };
                         var randomizer2 = new Random();
                         int multifactor = multiplierplayercharges[randomizer2.Next(0, multiplierplayercharges.Count)];
-                        int plyervechiclecharges = Servicecost * multifactor;
+                        int playervehiclecharges = Servicecost * multifactor;
 
                         // The bill is tested, the tow charge or else Servicecost, and the test is
                         // strict. A balance equal to the bill counts as unable to pay.
-                        if (Game.Player.Money > (towtruckcharges == true ? plyervechiclecharges : Servicecost))
+                        if (Game.Player.Money > (towtruckcharges == true ? playervehiclecharges : Servicecost))
                         {
 
                             if (towtruckcharges == true)
                             {
-                                Game.Player.Money = Game.Player.Money - plyervechiclecharges;
+                                Game.Player.Money = Game.Player.Money - playervehiclecharges;
                                 UI.Notify("--------BELMEDOR GARAGE-------- We will try to repair your towed vehicle, in our garage.", true);
                                 Script.Wait(5000);
                                 UI.Notify("--------BELMEDOR GARAGE-------- Incase, if it's non-repairable, it will be then sent to Junkyard.", true);
                                 Script.Wait(5000);
-                                UI.Notify("--------BELMEDOR GARAGE-------- Thank you for using, BELMEDOR garage services, your bill is " + plyervechiclecharges, true);
+                                UI.Notify("--------BELMEDOR GARAGE-------- Thank you for using, BELMEDOR garage services, your bill is " + playervehiclecharges, true);
                                 Script.Wait(5000);
                                 // This flag is set only here, so the scrap payout follows tow
                                 // bills only.
@@ -607,11 +607,11 @@ namespace CarMechanic
                             {
                                 // After a tow, the script blocks for about 37 to 169 seconds
                                 // (36614 to 169137 ms) before the scrap payout.
-                                List<int> timetakeninjynk = new List<int> { 112273, 64518, 126795, 85684, 104738, 46480, 88911, 151315, 111534, 169137, 132925, 147326, 60379, 69191, 55324, 36614, 120445, 94935, 150454, 157892, 74317, 125578, 141266, 152224, 93564, 166324, 115833, 135045 };
+                                List<int> timetakeninjunk = new List<int> { 112273, 64518, 126795, 85684, 104738, 46480, 88911, 151315, 111534, 169137, 132925, 147326, 60379, 69191, 55324, 36614, 120445, 94935, 150454, 157892, 74317, 125578, 141266, 152224, 93564, 166324, 115833, 135045 };
                                 var randomizertime = new Random();
-                                var timetakeninscrp = timetakeninjynk[randomizertime.Next(0, timetakeninjynk.Count)];
+                                var timetakeninscrap = timetakeninjunk[randomizertime.Next(0, timetakeninjunk.Count)];
 
-                                Script.Wait(timetakeninscrp);
+                                Script.Wait(timetakeninscrap);
                                 List<int> inBELMEDORJunkCo = new List<int> { 10, 1, 1000, 1700, 1587, 741, 214, 142, 569, 1245, 421, 143, 535, 600, 457, 422, 144, 1152, 1143, 411, 4153, 6378, 4254, 5381, 4542, 145, 1125, 2342 };
                                 var randomizer = new Random();
 
