@@ -73,7 +73,7 @@ namespace CarMechanic
             UI.Notify(Scriptname + ScriptVersion + "by " + ScriptAuthor);
             LoadSettings();
             ifruitsettings();
-            Playervehicle1();
+            RefreshPlayervehicle();
             mechanicstatus();
 
         }
@@ -102,7 +102,7 @@ namespace CarMechanic
         }
 
 
-        private void Playervehicle1()
+        private void RefreshPlayervehicle()
         {
             // CurrentVehicle is null when the player is on foot. That null is what disables both
             // the breakdown timer and the mechanic call.
@@ -155,7 +155,7 @@ namespace CarMechanic
 
                 // The vehicle is re-read every tick, so leaving the car clears it. Getting into
                 // another car makes that car the target of the next breakdown.
-                Playervehicle1();
+                RefreshPlayervehicle();
                 // The phone has to be updated every tick for the contact to be shown and answered.
                 ifruit.Update();
                 // This is polled every tick but acts only after a call has been answered. Once it
@@ -179,12 +179,12 @@ namespace CarMechanic
             ifruit.LeftButtonIcon = SoftKeyIcon.Police;
             ifruit.RightButtonIcon = SoftKeyIcon.Website;
 
-            iFruitContact carmechanicser = new iFruitContact("Car Mechanic", 31);
-            carmechanicser.Answered += Contact_Answered;
-            carmechanicser.DialTimeout = 4000;
-            carmechanicser.Active = true;
-            carmechanicser.Icon = new ContactIcon("char_sasquatch");
-            ifruit.Contacts.Add(carmechanicser);
+            iFruitContact carmechaniccontact = new iFruitContact("Car Mechanic", 31);
+            carmechaniccontact.Answered += Contact_Answered;
+            carmechaniccontact.DialTimeout = 4000;
+            carmechaniccontact.Active = true;
+            carmechaniccontact.Icon = new ContactIcon("char_sasquatch");
+            ifruit.Contacts.Add(carmechaniccontact);
         }
 
         /// <summary>
@@ -403,8 +403,8 @@ namespace CarMechanic
                                         "TowTruck2"
                                     };
 
-                            var randomizer1 = new Random();
-                            towtruck = World.CreateVehicle(towtruckvehicles[randomizer1.Next(0, towtruckvehicles.Count)], Spawnpos);
+                            var randomizertowtruck = new Random();
+                            towtruck = World.CreateVehicle(towtruckvehicles[randomizertowtruck.Next(0, towtruckvehicles.Count)], Spawnpos);
                             Function.Call(Hash.SET_VEHICLE_ON_GROUND_PROPERLY, towtruck);
                             towtruck.PlaceOnNextStreet();
 
@@ -558,19 +558,19 @@ namespace CarMechanic
                         // Each entry is a delay in milliseconds. The next automatic breakdown
                         // comes roughly 3 to 10 minutes after the service (182225 to 595975 ms).
                         // For example, 485451 gives about 8.1 minutes.
-                        int[] playervehicleweight = { 485451, 278151, 243446, 227297, 368224, 589134, 236365, 233716, 214175, 348073, 533194, 238656, 450959, 401305, 214305, 444789, 315343, 377045, 202816, 391485, 219378, 324465, 292586, 595975, 397941, 469371, 345043, 508145, 271769, 421739, 348089, 527751, 522825, 408883, 283863, 499104, 522787, 430944, 566048, 400248, 541193, 489122, 264073, 409705, 503048, 283546, 182225, 324276, 588501, 585824 };
-                        var random3 = new Random();
-                        var playervehicletimetaken = playervehicleweight[random3.Next(0, playervehicleweight.Length)];
+                        int[] breakdowndelays = { 485451, 278151, 243446, 227297, 368224, 589134, 236365, 233716, 214175, 348073, 533194, 238656, 450959, 401305, 214305, 444789, 315343, 377045, 202816, 391485, 219378, 324465, 292586, 595975, 397941, 469371, 345043, 508145, 271769, 421739, 348089, 527751, 522825, 408883, 283863, 499104, 522787, 430944, 566048, 400248, 541193, 489122, 264073, 409705, 503048, 283546, 182225, 324276, 588501, 585824 };
+                        var randomizerdelay = new Random();
+                        var breakdowndelay = breakdowndelays[randomizerdelay.Next(0, breakdowndelays.Length)];
 
                         // This runs on both paths, so every finished visit sets a new deadline and
                         // ends the repeated stall at the top of onTick.
-                        Invehicletime = Game.GameTime + playervehicletimetaken;
+                        Invehicletime = Game.GameTime + breakdowndelay;
 
                         // A tow's factor from 1 to 10 is drawn first, each equally likely. For
                         // example, with the default cost of 200, a factor of 4 bills 800.
                         List<int> multiplierplayercharges = new List<int> { 2, 3, 4, 5, 6, 7, 1, 8, 9, 10 };
-                        var randomizer2 = new Random();
-                        int multifactor = multiplierplayercharges[randomizer2.Next(0, multiplierplayercharges.Count)];
+                        var randomizercharges = new Random();
+                        int multifactor = multiplierplayercharges[randomizercharges.Next(0, multiplierplayercharges.Count)];
                         int playervehiclecharges = Servicecost * multifactor;
 
                         // The bill is tested, the tow charge or else Servicecost, and the test is
@@ -657,10 +657,10 @@ namespace CarMechanic
         {
             if (e.KeyCode == Vehicleexitkey)
             {
-                int[] playervehicleweight = { 1742405, 783816, 798992, 755971, 898027, 1138471, 1319492, 1042785, 1444881, 1380244, 1615993, 842778, 926202, 737792, 857951, 1075773, 1216254 };
-                var random3 = new Random();
-                var playervehicletimetaken = playervehicleweight[random3.Next(0, playervehicleweight.Length)];
-                Invehicletime = Game.GameTime + playervehicletimetaken;
+                int[] breakdowndelays = { 1742405, 783816, 798992, 755971, 898027, 1138471, 1319492, 1042785, 1444881, 1380244, 1615993, 842778, 926202, 737792, 857951, 1075773, 1216254 };
+                var randomizerdelay = new Random();
+                var breakdowndelay = breakdowndelays[randomizerdelay.Next(0, breakdowndelays.Length)];
+                Invehicletime = Game.GameTime + breakdowndelay;
             }
         }
     }
