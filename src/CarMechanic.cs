@@ -244,10 +244,9 @@ namespace CarMechanic
                     // script ticks during them.
                     Script.Wait(5000);
                     
-                    Vector3 pedpos = Mechanic.Position;
                     // The straight-line distance is divided by 3 before it is shown as meters. For
                     // example, 90 units is reported as 30.
-                    float actualmeters = World.GetDistance(pedpos, MecLocation)/3;
+                    float actualmeters = World.GetDistance(Mechanic.Position, MecLocation)/3;
 
                     // Setting this flag is what hands control to mechanicstatus on later ticks.
                     callmadetomechanic = true;
@@ -432,8 +431,7 @@ namespace CarMechanic
                             Towtruckdriver.Task.DriveTo(towtruck, TowLocation, 2.0f, speed, drivingstyle);
                             Script.Wait(5000);
 
-                            Vector3 pedpos = Towtruckdriver.Position;
-                            float actualmeters = World.GetDistance(pedpos, TowLocation) / 3;
+                            float actualmeters = World.GetDistance(Towtruckdriver.Position, TowLocation) / 3;
 
                             Towtruckdriver.IsInvincible = true;
                             UI.Notify("TowTruck is "+ actualmeters + " meters away");
@@ -457,7 +455,7 @@ namespace CarMechanic
                             Mechanic.Task.RunTo(vehicle.Position);
                             Function.Call(Hash.SET_VEHICLE_ENGINE_ON, vehicle, true, true, true);
                             Mechanic.Task.ClearAllImmediately();
-                            Mechanic.Task.CruiseWithVehicle(vehicle, 25.0f, 1074528293);
+                            Mechanic.Task.CruiseWithVehicle(vehicle, 25.0f, drivingstyle);
                             Mechanic.MarkAsNoLongerNeeded();
                             vehicle.MarkAsNoLongerNeeded();
 
@@ -506,7 +504,7 @@ namespace CarMechanic
                                 // attached. Attaching too soon may leave the car unhooked.
                                 Function.Call(Hash.ATTACH_VEHICLE_TO_TOW_TRUCK, towtruck, Playervehicle, false, 0, 0, 0);
                                 Script.Wait(5000);
-                               Towtruckdriver.Task.CruiseWithVehicle(towtruck, 15.0f, 1074528293);
+                               Towtruckdriver.Task.CruiseWithVehicle(towtruck, 15.0f, drivingstyle);
                                 // The truck drives off for 30 seconds before the car, truck and
                                 // driver are released and then deleted.
                                 Script.Wait(30000);
